@@ -117,7 +117,7 @@ namespace ObveRia.Tests
                 Assert.Equal("Calibration Canceled", progress.Text);
                 // The worker stops at its next point, and its end must not reach the next test.
                 window.WaitFor(() => !window.Worker.IsBusy);
-                Assert.Empty((double[])scpi.SOURce[1].POWer.PORT[1].CORRection.DATA);
+                Assert.False((bool)scpi.SOURce[1].POWer.PORT[1].CORRection.STATe);
                 Assert.Equal(1e9, (double)scpi.SENSe[1].FREQuency.STARt);
             });
         }

@@ -76,7 +76,8 @@ namespace ObveRia.Tests
 
                 Assert.Equal(0, window.Unanswered);
                 Assert.Equal("Calibration Canceled", window.Progress);
-                Assert.Equal(3, (long)scpi.SENSe[1].SWEep.POINts);
+                // The run turned the output off; the stored state turns it back on.
+                Assert.True((bool)scpi.OUTPut.STATe);
                 Assert.Empty((double[])scpi.SOURce[1].POWer.PORT[1].CORRection.DATA);
             });
         }

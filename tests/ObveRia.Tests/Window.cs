@@ -23,16 +23,17 @@ namespace ObveRia.Tests
 
         public readonly FormMain Form;
         readonly Queue<DialogResult> answers = new Queue<DialogResult>();
+        readonly System.Windows.Forms.Timer answerTimer = new System.Windows.Forms.Timer { Interval = 50 };
 
         Window()
         {
             Form = new FormMain();
-            var answerTimer = new System.Windows.Forms.Timer { Interval = 50 };
             answerTimer.Tick += (sender, e) =>
             {
+                // A box that the test did not expect is cancelled, so that it cannot hang the run.
                 foreach (var box in Application.OpenForms.Cast<Form>().ToList())
-                    if (box != Form && answers.Count > 0)
-                        box.DialogResult = answers.Dequeue();
+                    if (box != Form && box.Visible)
+                        box.DialogResult = answers.Count > 0 ? answers.Dequeue() : DialogResult.Cancel;
             };
             answerTimer.Start();
             Form.Show();
@@ -77,6 +78,7 @@ namespace ObveRia.Tests
                     {
                         error = e;
                     }
+                    window?.answerTimer.Dispose();
                     window?.Form.Dispose();
                     done.Set();
                 });
