@@ -9,11 +9,11 @@ namespace ObveRia.Tests
     public class JobTests
     {
         [Theory]
-        [InlineData(VnaFamilyEnum.S2, "S2VNA   SN:000001   1.0.0", 2)]
-        [InlineData(VnaFamilyEnum.S4, "S4VNA   SN:000001   1.0.0", 4)]
-        public void StartShowsTheAnalyzerOnceReadyAndItsPorts(VnaFamilyEnum family, string info, int ports)
+        [InlineData("S2", "S2VNA   SN:000001   1.0.0", 2)]
+        [InlineData("S4", "S4VNA   SN:000001   1.0.0", 4)]
+        public void StartShowsTheAnalyzerOnceReadyAndItsPorts(string family, string info, int ports)
         {
-            Window.Run(family == VnaFamilyEnum.S4 ? (Vna)new VnaS4() : new VnaS2(), (window, scpi) =>
+            Window.Run(Program.CreateVna(new[] { family }), (window, scpi) =>
             {
                 window.WaitFor(() => window.VnaInfo == "VNA NOT READY");
                 Assert.False(window.Calibrate.Enabled);
