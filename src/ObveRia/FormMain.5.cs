@@ -17,9 +17,10 @@ namespace ObveRia
          {
             int newSensorHandle = 0;
             BranolorUtilities.ThrowifError(PwrSnsrLib32.PwrSnsr_init(this.comboBoxPowerSensor.Text, ref newSensorHandle));
-            BranolorUtilities.ThrowifError(PwrSnsrLib32.PwrSnsr_reset(newSensorHandle));
-            // The handle is stored only after init and reset both succeed.
+            // The handle is stored as soon as init succeeds, so that endCalibration closes it
+            // even when the reset fails.
             this.sensorHandle = newSensorHandle;
+            BranolorUtilities.ThrowifError(PwrSnsrLib32.PwrSnsr_reset(newSensorHandle));
          }
          catch (Exception e)
          {
@@ -95,9 +96,10 @@ namespace ObveRia
                 f = f + df;
 
                 // The point index is 0-based, so point 0 of 4 reports 25 and the last point
-                // reports 100.
+                // reports 100. The 1-based point number goes with the report, as the counter
+                // moves on before the report is shown.
                 Int32 progress = (Int32)((float)(this.calibrationPoint + 1) / (float)this.numberOfPoints * 100.0f);
-                this.calibrateBackgroundWorker.ReportProgress(progress);
+                this.calibrateBackgroundWorker.ReportProgress(progress, this.calibrationPoint + 1);
 
                 this.calibrationPoint++;
             }
@@ -115,7 +117,7 @@ namespace ObveRia
       private void calibrateBackgroundWorker_ProgressChanged(object sender, ProgressChangedEventArgs e)
       {
          this.progressBarLabel.ForeColor = Color.Blue;
-         this.progressBarLabel.Text = "Calibrating: " + calibrationPoint.ToString() + " of " + numberOfPoints.ToString() + " Points";
+         this.progressBarLabel.Text = "Calibrating: " + e.UserState.ToString() + " of " + numberOfPoints.ToString() + " Points";
          this.progressBar.Value = e.ProgressPercentage;
       }
 
@@ -138,8 +140,15 @@ namespace ObveRia
                   return;
                }
                // CancelAsync only requests a stop; the worker checks for it at the start of each
-               // point.
+               // point. While it runs, the window closes once it has stopped and its completion
+               // has ended the calibration, as it may still be using the sensor and the analyzer.
                this.calibrateBackgroundWorker.CancelAsync();
+               if (this.calibrateBackgroundWorker.IsBusy)
+               {
+                  this.calibrateBackgroundWorker.RunWorkerCompleted += (s, a) => this.Close();
+                  e.Cancel = true;
+                  return;
+               }
                this.endCalibration();
 
                this.closePowerSensor();
