@@ -27,7 +27,7 @@ class BranolorUtilities
     /// Any nonzero result throws, including positive codes, which have no entry and read "Unknown
     /// error".
     /// </summary>
-    public static void ThrowifError(int result)
+    public static void ThrowIfError(int result)
     {
         if (result != 0)
             throw new SensorIOException(BranolorUtilities.MapError(result));

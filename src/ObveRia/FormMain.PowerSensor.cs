@@ -16,11 +16,11 @@ namespace ObveRia
          try
          {
             int newSensorHandle = 0;
-            BranolorUtilities.ThrowifError(PwrSnsrLib32.PwrSnsr_init(this.comboBoxPowerSensor.Text, ref newSensorHandle));
+            BranolorUtilities.ThrowIfError(PwrSnsrLib32.PwrSnsr_init(this.comboBoxPowerSensor.Text, ref newSensorHandle));
             // The handle is stored as soon as init succeeds, so that endCalibration closes it
             // even when the reset fails.
             this.sensorHandle = newSensorHandle;
-            BranolorUtilities.ThrowifError(PwrSnsrLib32.PwrSnsr_reset(newSensorHandle));
+            BranolorUtilities.ThrowIfError(PwrSnsrLib32.PwrSnsr_reset(newSensorHandle));
          }
          catch (Exception e)
          {
@@ -75,9 +75,9 @@ namespace ObveRia
                 float sensorPower = 0;
                 try
                 {
-                    BranolorUtilities.ThrowifError(PwrSnsrLib32.PwrSnsr_SetFrequency(this.sensorHandle, sensorChannel, f));
+                    BranolorUtilities.ThrowIfError(PwrSnsrLib32.PwrSnsr_SetFrequency(this.sensorHandle, sensorChannel, f));
                     PwrSnsrCondCodeEnum sensorCondCode = PwrSnsrCondCodeEnum.pwrSnsrCondCode_RDING;
-                    BranolorUtilities.ThrowifError(PwrSnsrLib32.PwrSnsr_ReadCWPower(this.sensorHandle, sensorChannel, ref sensorCondCode, ref sensorPower));
+                    BranolorUtilities.ThrowIfError(PwrSnsrLib32.PwrSnsr_ReadCWPower(this.sensorHandle, sensorChannel, ref sensorCondCode, ref sensorPower));
                 }
                 catch (Exception e)
                 {

@@ -232,7 +232,7 @@ namespace ObveRia
             // The sensor names come back in one 256-byte buffer joined by "|", the same character
             // used to split them below. If this throws, the panel stays disabled and the exception
             // passes to the caller.
-            BranolorUtilities.ThrowifError(PwrSnsrLib32.PwrSnsr_FindResources("|", bufSize, buf));
+            BranolorUtilities.ThrowIfError(PwrSnsrLib32.PwrSnsr_FindResources("|", bufSize, buf));
             
             var s = BranolorUtilities.DecodeAscii(buf);
             // An empty or whitespace-only result leaves the list empty, which clears the selection

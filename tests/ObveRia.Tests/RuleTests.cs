@@ -16,12 +16,12 @@ namespace ObveRia.Tests
         }
 
         [Fact]
-        public void ThrowifErrorThrowsTheMappedMessageForAnyNonZeroCode()
+        public void ThrowIfErrorThrowsTheMappedMessageForAnyNonZeroCode()
         {
-            BranolorUtilities.ThrowifError(0);
-            var e = Assert.Throws<BranolorUtilities.SensorIOException>(() => BranolorUtilities.ThrowifError(-1074130544));
+            BranolorUtilities.ThrowIfError(0);
+            var e = Assert.Throws<BranolorUtilities.SensorIOException>(() => BranolorUtilities.ThrowIfError(-1074130544));
             Assert.Equal("Invalid session ID.", e.Message);
-            Assert.Throws<BranolorUtilities.SensorIOException>(() => BranolorUtilities.ThrowifError(1));
+            Assert.Throws<BranolorUtilities.SensorIOException>(() => BranolorUtilities.ThrowIfError(1));
         }
 
         [Fact]
