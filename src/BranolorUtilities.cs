@@ -39,12 +39,12 @@ class BranolorUtilities
     /// </summary>
     public static string DecodeAscii(byte[] buffer)
     {
-        int e = Array.IndexOf(buffer, (byte)0);
+        int length = Array.IndexOf(buffer, (byte)0);
 
-        if (e < 0)
-            e = buffer.Length;
+        if (length < 0)
+            length = buffer.Length;
 
-        return Encoding.ASCII.GetString(buffer, 0, e);
+        return Encoding.ASCII.GetString(buffer, 0, length);
     }
 
     public static Dictionary<int, string> m_errorMap = new Dictionary<int, string>

@@ -45,8 +45,8 @@ namespace ObveRia
       {
          // Needs at least 2 points, or this divides by zero. Integer division drops any remainder;
          // for example, 1,000,000 to 2,000,000 over 5 points gives a step of 250,000.
-         long df = (long)(this.stopFrequency - this.startFrequency) / (this.numberOfPoints - 1);
-         long f = (long)this.startFrequency;
+         long frequencyStep = (long)(this.stopFrequency - this.startFrequency) / (this.numberOfPoints - 1);
+         long frequency = (long)this.startFrequency;
 
          List<double> cal = new List<double>();
          // The first element is the point count, followed by a frequency and difference pair for
@@ -68,14 +68,14 @@ namespace ObveRia
                     return;
                 }
 
-                Program.vna.app.SCPI.SENSe[channelNumber].FREQuency.CENTer = (double)f;
-                // A span of zero holds the analyzer at the single frequency f.
+                Program.vna.app.SCPI.SENSe[channelNumber].FREQuency.CENTer = (double)frequency;
+                // A span of zero holds the analyzer at that single frequency.
                 Program.vna.app.SCPI.SENSe[channelNumber].FREQuency.SPAN = 0;
 
                 float sensorPower = 0;
                 try
                 {
-                    BranolorUtilities.ThrowIfError(PwrSnsrLib32.PwrSnsr_SetFrequency(this.sensorHandle, sensorChannel, f));
+                    BranolorUtilities.ThrowIfError(PwrSnsrLib32.PwrSnsr_SetFrequency(this.sensorHandle, sensorChannel, frequency));
                     PwrSnsrCondCodeEnum sensorCondCode = PwrSnsrCondCodeEnum.pwrSnsrCondCode_RDING;
                     BranolorUtilities.ThrowIfError(PwrSnsrLib32.PwrSnsr_ReadCWPower(this.sensorHandle, sensorChannel, ref sensorCondCode, ref sensorPower));
                 }
@@ -88,12 +88,12 @@ namespace ObveRia
 
                 // With outputPower 0 and a reading of -1.5 this stores 1.5. It is positive when
                 // the sensor reads below the set level.
-                double d = this.outputPower - sensorPower;
+                double difference = this.outputPower - sensorPower;
 
-                cal.Add(f);
-                cal.Add(d);
+                cal.Add(frequency);
+                cal.Add(difference);
 
-                f = f + df;
+                frequency = frequency + frequencyStep;
 
                 // The point index is 0-based, so point 0 of 4 reports 25 and the last point
                 // reports 100. The 1-based point number goes with the report, as the counter

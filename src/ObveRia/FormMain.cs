@@ -234,14 +234,14 @@ namespace ObveRia
             // passes to the caller.
             BranolorUtilities.ThrowIfError(PwrSnsrLib32.PwrSnsr_FindResources("|", bufSize, buf));
             
-            var s = BranolorUtilities.DecodeAscii(buf);
+            var resources = BranolorUtilities.DecodeAscii(buf);
             // An empty or whitespace-only result leaves the list empty, which clears the selection
             // and disables the calibrate button.
-            if (!string.IsNullOrWhiteSpace(s))
+            if (!string.IsNullOrWhiteSpace(resources))
             {
-                foreach (var i in s.Split('|'))
+                foreach (var resource in resources.Split('|'))
                 {
-                    comboBoxPowerSensor.Items.Add(i);
+                    comboBoxPowerSensor.Items.Add(resource);
                 }
             }
 
@@ -283,7 +283,7 @@ namespace ObveRia
         {
             comboBoxPortNumber.Items.Clear();
 
-            var lst = new List<comboBoxItem>
+            var ports = new List<comboBoxItem>
             {
                 new comboBoxItem { Name = "Port 1", Value = 1 },
                 new comboBoxItem { Name = "Port 2", Value = 2 }
@@ -292,13 +292,13 @@ namespace ObveRia
             // Only the S4 family offers ports 3 and 4; every other family gets ports 1 and 2.
             if (Program.vna.family == VnaFamilyEnum.S4)
             {
-                lst.Add(new comboBoxItem { Name = "Port 3", Value = 3 });
-                lst.Add(new comboBoxItem { Name = "Port 4", Value = 4 });
+                ports.Add(new comboBoxItem { Name = "Port 3", Value = 3 });
+                ports.Add(new comboBoxItem { Name = "Port 4", Value = 4 });
             }
 
-            foreach (var comboBoxItem1 in lst)
+            foreach (var port in ports)
             {
-                comboBoxPortNumber.Items.Add(comboBoxItem1);
+                comboBoxPortNumber.Items.Add(port);
             }
 
             comboBoxPortNumber.SelectedIndex = 0;
