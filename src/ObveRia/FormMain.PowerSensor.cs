@@ -98,7 +98,7 @@ namespace ObveRia
                 // The point index is 0-based, so point 0 of 4 reports 25 and the last point
                 // reports 100. The 1-based point number goes with the report, as the counter
                 // moves on before the report is shown.
-                Int32 progress = (Int32)((float)(this.calibrationPoint + 1) / (float)this.numberOfPoints * 100.0f);
+                Int32 progress = (Int32)((float)(this.calibrationPoint + 1) / this.numberOfPoints * 100.0f);
                 this.calibrateBackgroundWorker.ReportProgress(progress, this.calibrationPoint + 1);
 
                 this.calibrationPoint++;
@@ -131,10 +131,10 @@ namespace ObveRia
          // Only a user close asks for confirmation.
          if (e.CloseReason == CloseReason.UserClosing)
          {
-            if (this.isCalibrating == true)
+            if (this.isCalibrating)
             {
                string message = "Calibration in Process\n\n" + "If you exit the application now the calibration will be cancelled.\n\nAre you sure you want to exit the application?";
-               if (MessageBox.Show(message, Program.programName, MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == System.Windows.Forms.DialogResult.No)
+               if (MessageBox.Show(message, Program.programName, MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.No)
                {
                   e.Cancel = true;
                   return;
