@@ -5,8 +5,8 @@ using Xunit;
 
 namespace ObveRia.Tests
 {
-    /// <summary>One test a job, through FormMain, the Vna classes and the stand-ins.</summary>
-    public class JobTests
+    /// <summary>What a user does with the window, through FormMain, the Vna classes and the stand-ins.</summary>
+    public class FormMainTests
     {
         [Theory]
         [InlineData("S2", "S2VNA   SN:000001   1.0.0", 2)]
