@@ -11,16 +11,15 @@ class BranolorUtilities
     }
 
     /// <summary>
-    /// TryGetValue resets e to null when the code is missing, so the initial text is overwritten
-    /// and the null check below supplies the fallback. A code mapped to an empty string returns
-    /// that empty string.
+    /// TryGetValue sets message to null when the code is missing, and the null check below
+    /// supplies the fallback. A code mapped to an empty string returns that empty string.
     /// </summary>
     public static string MapError(int err)
     {
-        string e = "Unknown error";
-        m_errorMap.TryGetValue(err, out e);
+        string message;
+        m_errorMap.TryGetValue(err, out message);
 
-        return e == null ? "Unknown error" : e;
+        return message == null ? "Unknown error" : message;
     }
 
     /// <summary>
